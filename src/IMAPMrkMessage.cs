@@ -23,7 +23,7 @@ namespace ViewImapMrk
         public const Int32 IMAP_RECORD_SIZE = 36;
 
         // Start point within the Mrk for this record
-        public readonly Int64 Index;
+        public readonly Int64 Offset;
 
         // Filename: NUL terminated max characters, exluding NUL terminator
         Byte[] _Filename;
@@ -48,7 +48,7 @@ namespace ViewImapMrk
         /// 
         public IMAPMrkMessage(Int64 Offset, BinaryReader ImapMrkStream)
         {
-            this.Index = Offset; 
+            this.Offset = Offset; 
 
             // Always consumes all 23 bytes, whatever the name length, so the following fields stay
             // aligned.

@@ -80,7 +80,7 @@ namespace ViewImapMrk
 
                     this.MessageList.Items.Add(new ListViewItem(new string[] {
                         i.ToString(),
-                        string.Format("{0:X08}", imm_msg.Index),
+                        string.Format("{0:X08}", imm_msg.Offset),
                         imm_msg.Name,
                         imm_msg.UID.ToString(),
                         Program.IsoDt(imm_msg.Date),

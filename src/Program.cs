@@ -131,7 +131,7 @@ namespace ViewImapMrk
                     msgEl.SetAttribute("index", i.ToString());
                     // Offset is written as eight uppercase hex digits, e.g. 4096 becomes 00001000,
                     // matching the text export so both formats line up.
-                    msgEl.SetAttribute("offset", string.Format("{0:X08}", imm_msg.Index));
+                    msgEl.SetAttribute("offset", string.Format("{0:X08}", imm_msg.Offset));
                     msgEl.SetAttribute("name", imm_msg.Name);
                     msgEl.SetAttribute("uid", imm_msg.UID.ToString());
                     msgEl.SetAttribute("date", IsoDt(imm_msg.Date));
@@ -168,7 +168,7 @@ namespace ViewImapMrk
                     // Fields are joined with no quoting or escaping, so a name containing the
                     // separator or a line break shifts the columns of that row.
                     output.AppendFormat("{0}{1}", i, separator);
-                    output.AppendFormat("{0:X08}{1}", imm_msg.Index, separator);
+                    output.AppendFormat("{0:X08}{1}", imm_msg.Offset, separator);
                     output.AppendFormat("{0}{1}", imm_msg.Name, separator);
                     output.AppendFormat("{0}{1}", imm_msg.UID, separator);
                     output.AppendFormat("{0}{1}", IsoDt(imm_msg.Date), separator);
