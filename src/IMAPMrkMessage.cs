@@ -170,9 +170,7 @@ namespace ViewImapMrk
             {
                 // The result has DateTimeKind.Unspecified and no time zone applied. A stored value
                 // of 86400 gives 1970-01-02 00:00:00.
-                DateTime Epoch = new DateTime(1970, 1, 1);
-                Epoch = Epoch.AddSeconds(this._Date);
-                return Epoch;
+                return new DateTime(1970, 1, 1).AddSeconds(this._Date);
             }
         }
     }
